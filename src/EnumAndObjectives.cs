@@ -27,3 +27,7 @@ public class RageArt{
         this.timeToReload = timeToReload;
     }
 }
+
+public enum WaveStatus { Spawned, Clear }
+
+public enum LevelStatus { Start, Complete, Failed }

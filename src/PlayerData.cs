@@ -30,6 +30,9 @@ public class PlayerData {
     public int splashImageIndex;
     public int loadingImageIndex;
 
+    public float volumeValue = 1;
+    public float sensitivityValue = 0.5f;
+
     /// <summary>
     /// Each gun starts at half power; the array holds one slot per gun, matching the three
     /// weaponStats entries.

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A run of the game as README starts it, in a fresh save folder, with its console output.</summary>
+public sealed class Session : IDisposable
+{
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+    public readonly string SaveFolder;
+
+    public Session(string saveFolder = null, string feed = null)
+    {
+        SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "zombie-tests-" + Guid.NewGuid().ToString("N"));
+        Console.SetOut(output);
+        Host.Start(SaveFolder, feed);
+    }
+
+    /// <summary>Runs typed commands; returns what they printed.</summary>
+    public string Run(params string[] commands)
+    {
+        int from = output.GetStringBuilder().Length;
+        foreach (var c in commands) Host.Execute(c);
+        return output.ToString().Substring(from);
+    }
+
+    public string Output => output.ToString();
+    public string Screen => Host.Screen();
+    public static string Text(string path) => Host.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+    public static GameObject Find(string path) => Host.Find(path);
+    public DataManager Data => DataManager.instance;
+
+    /// <summary>Splash to the menu's landing screen.</summary>
+    public Session ToMenu() { Run("wait 1"); return this; }
+
+    /// <summary>From the menu into a level by its number, through chapter, play and begin.</summary>
+    public Session ToLevel(int level)
+    {
+        ToMenu();
+        Data.SelectedChapter = level / 5;
+        Run("press SelectionUIManager.OnChapterClicked " + level / 5);
+        if (DataManager.instance.CurrentLevel / 5 != level / 5) Run("press SelectionUIManager.OnChapterClicked " + level / 5);
+        Run("press SelectionUIManager.OnLevelClick " + level, "press PlayButton", "wait 2", "press BeginButton", "wait 3");
+        return this;
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Assert.DoesNotContain("Exception:", output.ToString());
+    }
+}
