@@ -135,7 +135,7 @@ public static class LevelScenes
         body.GetComponent<SphereCollider>().radius = 0.6f;
         var head = Obj("Head", parent, new Vector3(0, 1.7f, 0), typeof(SphereCollider), typeof(Rigidbody), typeof(EnemyBone));
         head.tag = "Head"; head.layer = layer;
-        head.GetComponent<SphereCollider>().radius = 0.3f;
+        head.GetComponent<SphereCollider>().radius = 0.35f;
     }
 
     static void Zombie(GameObject go)
@@ -200,8 +200,8 @@ public static class LevelScenes
         for (int g = 0; g < Goals; g++)
         {
             int count = zombies / Goals + (g < zombies % Goals ? 1 : 0);
-            var left = Obj("Spawn" + g + "A", t, new Vector3(-0.5f, 0, (g + 1) * GoalSpacing + SpawnAhead)).transform;
-            var right = Obj("Spawn" + g + "B", t, new Vector3(0.5f, 0, (g + 1) * GoalSpacing + SpawnAhead)).transform;
+            var left = Obj("Spawn" + g + "A", t, new Vector3(0, 0, (g + 1) * GoalSpacing + SpawnAhead)).transform;
+            var right = Obj("Spawn" + g + "B", t, new Vector3(0, 0, (g + 1) * GoalSpacing + SpawnAhead + 2)).transform;
             points[g] = new IndividualSpawnPoint
             {
                 spawnPoint = new[]

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's physics and navigation (UnityEngine Collider, SphereCollider, Rigidbody,
-// Physics.Raycast, LayerMask, triggers; UnityEngine.AI NavMeshAgent moving in a straight line).
+// Physics.Raycast, LayerMask, triggers; UnityEngine.AI NavMeshAgent moving in a straight line on the ground, y = 0).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,7 +103,8 @@ namespace UnityEngine.AI
 
         public Vector3 destination { get => target; set => SetDestination(value); }
         public bool SetDestination(Vector3 target) { this.target = target; hasPath = true; return true; }
-        public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0;
+        public float remainingDistance => hasPath ? Vector3.Distance(Ground(transform.position), Ground(target)) : 0;
+        static Vector3 Ground(Vector3 v) => new Vector3(v.x, 0, v.z);
 
         internal override void OnEnabledChanged()
         {
@@ -114,11 +115,11 @@ namespace UnityEngine.AI
         internal void Move(float dt)
         {
             if (!enabled || !hasPath || isStopped) { velocity = Vector3.zero; return; }
-            var to = target - transform.position;
+            var to = Ground(target) - Ground(transform.position);
             float step = speed * dt;
-            if (to.magnitude <= step) { transform.position = target; hasPath = false; velocity = Vector3.zero; return; }
+            if (to.magnitude <= step) { transform.position = Ground(target); hasPath = false; velocity = Vector3.zero; return; }
             velocity = to.normalized * speed;
-            transform.position = transform.position + to.normalized * step;
+            transform.position = Ground(transform.position) + to.normalized * step;
         }
     }
 }
