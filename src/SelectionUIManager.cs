@@ -424,7 +424,8 @@ public class SelectionUIManager : MonoBehaviour
     /// Clicking a locked chapter does nothing. Clicking the selected chapter again clears the
     /// selection. Clicking a new chapter selects it and sets CurrentLevel: for an unfinished
     /// chapter it is the chapter's unlocked level plus i times 5, so chapter 2 with 3 unlocked
-    /// levels gives 13. For a completed chapter it is a random value from 0 to 4.
+    /// levels gives 13. For a completed chapter it is a random level of that chapter, i times 5 plus
+    /// 0 to 4.
     /// </summary>
     public void OnChapterClicked(int i)
     {
@@ -455,7 +456,7 @@ public class SelectionUIManager : MonoBehaviour
             else
             {
                 print("chapter complete");
-                dataManager.CurrentLevel = random.Next(0, 5);
+                dataManager.CurrentLevel = i * 5 + random.Next(0, 5);
             }
 
 

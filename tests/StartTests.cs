@@ -17,5 +17,8 @@ public class StartTests
         Assert.False(Session.Find("Chapter3").GetComponent<Button>().interactable);
         Assert.Equal("1", Session.Text("Chapter2/MissionBadge/Missions"));
         Assert.Equal("Zombie Station", Session.Text("ChapterName"));
+        Assert.Equal("M9", Session.Text("SidePanel/WeaponName"));
+        Assert.Equal(0.5f, Session.Find("SidePowerBar0").GetComponent<Image>().fillAmount);
+        Assert.Equal("52", Session.Text("SidePanel/CurrentPower"));
     }
 }

@@ -33,6 +33,16 @@ public sealed class Session : IDisposable
     public static GameObject Find(string path) => Host.Find(path);
     public DataManager Data => DataManager.instance;
 
+    /// <summary>A save made by a first run changed by edit; the game then starts again on it.</summary>
+    public static Session WithSave(System.Action<DataManager> edit)
+    {
+        var first = new Session().ToMenu();
+        edit(first.Data);
+        first.Data.SaveData();
+        first.Dispose();
+        return new Session(first.SaveFolder);
+    }
+
     /// <summary>Splash to the menu's landing screen.</summary>
     public Session ToMenu() { Run("wait 1"); return this; }
 

@@ -241,7 +241,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyObject(go);
             coroutines.Clear(); invokes.Clear(); timers.Clear();
-            Time.time = 0; Time.timeScale = 1; AudioListener.volume = 1;
+            Time.time = 0; Time.timeScale = 1; AudioListener.volume = 1; Application.quitRequested = false;
             SceneManagement.SceneManager.Reset();
         }
 

@@ -22,7 +22,7 @@ namespace UnityEngine
     {
         public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
         public static string persistentDataPath = ".";
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static void OpenURL(string url) => Debug.Log("[OpenURL] " + url);
         public static void Quit() { quitRequested = true; Debug.Log("[Application] quit"); }
     }
