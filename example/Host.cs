@@ -169,6 +169,7 @@ public static class Host
         if (go.GetComponent<Slider>() is Slider s) d.Add("value " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
         if (go.GetComponent<TargetScript>() is TargetScript target) d.Add("health " + target.health + " at " + go.transform.position);
         if (go.GetComponent<PlayerHealth>() is PlayerHealth player) d.Add("health " + player.CurrentPlayerHealth + " at " + go.transform.position);
+        if (go.GetComponent<GunScript>() != null) d.Add("gun in hand");
         if (go.GetComponent<AudioSource>() is AudioSource audio && audio.isPlaying && audio.enabled) d.Add("playing " + audio.clip?.name);
         return d.Count == 0 ? "" : " [" + string.Join(", ", d) + "]";
     }

@@ -367,7 +367,7 @@ public class BossController : MonoBehaviour
             // Dog damage is applied at the start of the bite, not on an animation event.
             playerHealth.TakeDamage(5);
 
-            gameUIManager.OnPlayerDamage(0);
+            gameUIManager.OnPlayerDamage(random + 1);
         }
 
         if (isDog || isSpiter)
@@ -405,9 +405,8 @@ public class BossController : MonoBehaviour
         {
             playerHealth.TakeDamage(15);
 
-            // random holds the last value this script rolled, which is either an idle variant or a
-            // dog attack choice.
-            gameUIManager.OnPlayerDamage(random);
+            // The hurt panel shows the hit from the right (1) or the left (2).
+            gameUIManager.OnPlayerDamage(rnd.Next(1, 3));
         }
     }
 
@@ -427,7 +426,7 @@ public class BossController : MonoBehaviour
         {
             playerHealth.TakeDamage(15);
 
-            gameUIManager.OnPlayerDamage(random);
+            gameUIManager.OnPlayerDamage(rnd.Next(1, 3));
         }
 
         isDead = true;

@@ -31,8 +31,8 @@ public class DataManager : MonoBehaviour
     int selectedChapter;
 
     /// <summary>
-    /// One row per level: zombies to kill, headshots, health, reward coins, rage art uses and rage
-    /// art reload seconds.
+    /// One row per level: zombies to kill (on the last level of a chapter, the three bosses too),
+    /// headshots, health, reward coins, rage art uses and rage art reload seconds.
     /// </summary>
     int[,] levelTable = new int[,]
     {
@@ -40,27 +40,27 @@ public class DataManager : MonoBehaviour
         {  8, 1, 45,  75, 1, 20 }, // level 1
         { 10, 2, 50, 100, 1, 20 }, // level 2
         { 12, 2, 55, 125, 1, 20 }, // level 3
-        {  4, 3, 60, 150, 1, 20 }, // level 4
+        {  9, 3, 60, 150, 1, 20 }, // level 4
         {  8, 2, 45, 100, 1, 18 }, // level 5
         { 10, 2, 50, 125, 1, 18 }, // level 6
         { 12, 3, 55, 150, 1, 18 }, // level 7
         { 14, 3, 60, 175, 1, 18 }, // level 8
-        {  6, 4, 65, 200, 1, 18 }, // level 9
+        { 11, 4, 65, 200, 1, 18 }, // level 9
         { 10, 3, 50, 150, 2, 16 }, // level 10
         { 12, 3, 55, 175, 2, 16 }, // level 11
         { 14, 4, 60, 200, 2, 16 }, // level 12
         { 16, 4, 65, 225, 2, 16 }, // level 13
-        {  8, 5, 70, 250, 2, 16 }, // level 14
+        { 13, 5, 70, 250, 2, 16 }, // level 14
         { 12, 4, 55, 200, 2, 14 }, // level 15
         { 14, 4, 60, 225, 2, 14 }, // level 16
         { 16, 5, 65, 250, 2, 14 }, // level 17
         { 18, 5, 70, 275, 2, 14 }, // level 18
-        { 10, 6, 75, 300, 2, 14 }, // level 19
+        { 15, 6, 75, 300, 2, 14 }, // level 19
         { 14, 5, 60, 250, 3, 12 }, // level 20
         { 16, 5, 65, 275, 3, 12 }, // level 21
         { 18, 6, 70, 300, 3, 12 }, // level 22
         { 20, 6, 75, 325, 3, 12 }, // level 23
-        { 12, 7, 80, 350, 3, 12 }, // level 24
+        { 17, 7, 80, 350, 3, 12 }, // level 24
     };
 
     /// <summary>

@@ -57,6 +57,7 @@ public class WeaponSwitcher : MonoBehaviour
 
     void SelectWeapon()
     {
+        StartCoroutine(SwitchWeapon());
     }
 
     /// <summary>
