@@ -9,7 +9,7 @@ using static Layout;
 public static class LevelScenes
 {
     public const int Goals = 3;
-    public const float GoalSpacing = 10, SpawnAhead = 8;
+    public const float GoalSpacing = 10, SpawnAhead = 12;
     public static readonly string[] ZombieTags = { "MaleZombie", "FemaleZombie", "MaleZombie_02", "FemaleZombie_02", "WorkerZombie_01", "WorkerZombie_02" };
     public static readonly string[] BossTags = { "Boomer", "Spitter", "ZombieDog" };
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -50,11 +52,31 @@ public sealed class Session : IDisposable
     public Session ToLevel(int level)
     {
         ToMenu();
-        Data.SelectedChapter = level / 5;
-        Run("press SelectionUIManager.OnChapterClicked " + level / 5);
-        if (DataManager.instance.CurrentLevel / 5 != level / 5) Run("press SelectionUIManager.OnChapterClicked " + level / 5);
-        Run("press SelectionUIManager.OnLevelClick " + level, "press PlayButton", "wait 2", "press BeginButton", "wait 3");
+        Run("press OnChapterClicked " + level / 5);
+        if (!Objects().Any(o => o.name == "PlayButton")) Run("press OnChapterClicked " + level / 5);
+        Run("press OnLevelClick " + level, "press PlayButton", "wait 2", "press BeginButton", "wait 3");
         return this;
+    }
+
+    /// <summary>Runs frames until done holds, for at most the given game seconds.</summary>
+    public bool WaitUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Execute("wait 0.1");
+        return done();
+    }
+
+    /// <summary>Every active object of the scene.</summary>
+    public static IEnumerable<GameObject> Objects() => Engine.Roots.SelectMany(r => Tree(r.transform)).Where(o => o.activeInHierarchy).ToList();
+    static IEnumerable<GameObject> Tree(Transform t) => new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(Tree));
+    public static List<TargetScript> Zombies() => Objects().Select(o => o.GetComponent<TargetScript>()).Where(z => z != null).ToList();
+
+    /// <summary>A pooled zombie placed and woken by the test, as a spawn point does.</summary>
+    public static TargetScript Place(string tag, Vector3 position)
+    {
+        var zombie = ObjectPooler.SharedInstance.GetPooledObject(tag);
+        zombie.transform.position = position;
+        zombie.SetActive(true);
+        return zombie.GetComponent<TargetScript>();
     }
 
     public void Dispose()
