@@ -38,6 +38,7 @@ public static class MenuScenes
         var rewards = manager.AddComponent<PlayerRewardScript>();
         var notices = Obj("NotificationManager", null).AddComponent<NotificationManager>();
         notices.appID = 1;
+        if (Host.FeedAddress != null) Set(notices, "feedAddress", Host.FeedAddress);
         sel.privacyPolicyLink = "https://www.example.com/privacy-policy";
         var canvas = Obj("Canvas", null, typeof(RectTransform)).transform;
 

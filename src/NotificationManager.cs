@@ -32,6 +32,12 @@ public class NotificationManager : MonoBehaviour
 
     public int appID;
 
+    /// <summary>
+    /// The notification feed server; the list is read from its notifications/index.php.
+    /// </summary>
+    [SerializeField]
+    string feedAddress = "http://www.app-notices.example";
+
     List<ccNotification> objNotificationList;
     NotificationsArray objNotifications;
     string strJsonPath;
@@ -148,7 +154,7 @@ public class NotificationManager : MonoBehaviour
 
     IEnumerator processURL()
     {
-        string url = "http://www.app-notices.example/notifications/index.php?appID=" + appID;
+        string url = feedAddress + "/notifications/index.php?appID=" + appID;
 
         // Reachability only says a network route exists; the download may still fail, and then the
         // cache is not consulted.

@@ -51,7 +51,7 @@ public static class LocalNotification
         public Action(string identifier, string title, MonoBehaviour handler) { Identifier = identifier; Title = title; this.handler = handler; }
     }
 
-    public class Scheduled
+    class Scheduled
     {
         public int id;
         public long delayMs, repeatMs;
@@ -63,7 +63,7 @@ public static class LocalNotification
     }
 
     /// <summary>What the device holds, by id.</summary>
-    public static readonly SortedDictionary<int, Scheduled> scheduled = new SortedDictionary<int, Scheduled>();
+    static readonly SortedDictionary<int, Scheduled> scheduled = new SortedDictionary<int, Scheduled>();
 
     static void Keep(Scheduled n) { scheduled[n.id] = n; Debug.Log("[Notification] scheduled " + n); }
 
