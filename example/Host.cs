@@ -77,29 +77,20 @@ public static class Host
     /// <summary>An active object by name, or by the end of its path (Parent/Child).</summary>
     public static GameObject Find(string path)
     {
-        var parts = path.Split('/');
-        var found = AllActive().FirstOrDefault(go =>
-        {
-            var t = go.transform;
-            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.gameObject.name != parts[i]) return false;
-            return true;
-        });
+        var found = AllActive().FirstOrDefault(go => Matches(go, path));
         if (found == null) Console.WriteLine("no active object " + path);
         return found;
     }
 
-    static IEnumerable<GameObject> AllActive() => Roots().SelectMany(r => Tree(r.transform)).Where(go => go.activeInHierarchy);
+    public static IEnumerable<GameObject> AllActive() => Engine.Roots.SelectMany(r => Tree(r.transform)).Where(go => go.activeInHierarchy).ToList();
 
     static IEnumerable<GameObject> Tree(Transform t) =>
         new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(Tree));
 
-    static IEnumerable<GameObject> Roots() => Engine.Roots;
-
     /// <summary>A button object's onClick, as a tap does; else a public handler of a live script.</summary>
     static void Press(string target, int? value)
     {
-        var button = value == null ? AllActive().Where(go => go.name == target || target.Contains('/')).Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null && Matches(b.gameObject, target)) : null;
+        var button = value == null ? AllActive().Where(go => Matches(go, target)).Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null) : null;
         if (button != null)
         {
             bool blocked = !button.interactable;
@@ -136,7 +127,7 @@ public static class Host
     public static string Screen()
     {
         var lines = new List<string>();
-        foreach (var root in Roots().Where(r => r.activeInHierarchy)) lines.AddRange(Lines(root, 0, root.name == "Canvas"));
+        foreach (var root in Engine.Roots.Where(r => r.activeInHierarchy)) lines.AddRange(Lines(root, 0, root.name == "Canvas"));
         return string.Join(Environment.NewLine, lines) + Environment.NewLine;
     }
 

@@ -405,7 +405,7 @@ public class BossController : MonoBehaviour
         {
             playerHealth.TakeDamage(15);
 
-            // The hurt panel shows the hit from the right (1) or the left (2).
+            // The hurt panel takes a direction of 1 or 2.
             gameUIManager.OnPlayerDamage(rnd.Next(1, 3));
         }
     }

@@ -266,7 +266,7 @@ public class LevelTests
     public void HitIndicatorImageHiderBloodEffectMeshHiderAndCiviliansSilenced()
     {
         using var game = new Session().ToLevel(4);
-        Assert.All(Session.Find("InvisibleWalls").GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.enabled));
+        Assert.All(Session.Find("InvisibleWalls").transform.GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.enabled));
         var indicator = HitIndicatorController.instance.canvasGroup;
         HitIndicatorController.instance.ShowHitIndicator(Session.Place("MaleZombie", new Vector3(0, 0, 5)).transform);
         Assert.Equal(0, indicator.alpha);                          // ahead: no indicator
@@ -276,7 +276,7 @@ public class LevelTests
         Assert.Equal(0, indicator.alpha);
         HitBloodEffect.instance.ShowHitBloodEffect(new Vector3(1, 2, 3));
         Assert.True(HitBloodEffect.instance.bloodEffect.GetComponent<ParticleSystem>().isPlaying);
-        var civilians = Session.Find("Civilians").GetComponentsInChildren<AudioSource>();
+        var civilians = Session.Find("Civilians").transform.GetComponentsInChildren<AudioSource>();
         Assert.All(civilians, c => Assert.True(c.isPlaying));
         PlayerHealth.instance.TakeDamage(100);
         Assert.All(civilians, c => Assert.False(c.isPlaying));

@@ -66,8 +66,7 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>Every active object of the scene.</summary>
-    public static IEnumerable<GameObject> Objects() => Engine.Roots.SelectMany(r => Tree(r.transform)).Where(o => o.activeInHierarchy).ToList();
-    static IEnumerable<GameObject> Tree(Transform t) => new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(Tree));
+    public static IEnumerable<GameObject> Objects() => Host.AllActive();
     public static List<TargetScript> Zombies() => Objects().Select(o => o.GetComponent<TargetScript>()).Where(z => z != null).ToList();
 
     /// <summary>A pooled zombie placed and woken by the test, as a spawn point does.</summary>

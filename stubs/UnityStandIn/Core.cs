@@ -28,11 +28,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public static void Destroy(Object obj)
-        {
-            if (obj is GameObject go) Engine.DestroyObject(go);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             if (target is GameObject go) go.transform.Root.gameObject.keepOnLoad = true;
@@ -92,7 +87,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.Objects.FirstOrDefault(o => o.tag == tag && o.activeInHierarchy);
@@ -233,7 +227,7 @@ namespace UnityEngine
         static readonly List<(Action action, float due)> timers = new List<(Action, float)>();
         static List<GameObject> building;
         static int buildDepth;
-        public static int FrameCount { get; private set; }
+        static int FrameCount;
         internal static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed);
         public static IEnumerable<GameObject> Roots => Objects.Where(o => o.transform.parent == null).ToList();
 
@@ -250,7 +244,7 @@ namespace UnityEngine
         internal static void Unregister(GameObject go) { objects.Remove(go); building?.Remove(go); }
 
         /// <summary>Builds a group of objects; they wake (Awake, OnEnable) only once the group is whole.</summary>
-        public static void Build(Action build)
+        internal static void Build(Action build)
         {
             var outer = building;
             if (buildDepth++ == 0) building = new List<GameObject>();

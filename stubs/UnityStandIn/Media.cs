@@ -52,10 +52,9 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool isPlaying { get; private set; }
-        public AudioClip lastOneShot { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public static class AudioListener

@@ -23,8 +23,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public Vector3 velocity;
-        public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity = velocity + force; }
+        public void AddForce(Vector3 force, ForceMode mode) { }
     }
 
     public struct RaycastHit
@@ -32,7 +31,6 @@ namespace UnityEngine
         public Transform transform;
         public Rigidbody rigidbody;
         public Vector3 point;
-        public float distance;
     }
 
     public static class LayerMask
@@ -64,7 +62,7 @@ namespace UnityEngine
                 Transform t = c.transform;
                 Rigidbody rb = null;
                 for (var p = t; p != null && rb == null; p = p.parent) rb = p.GetComponent<Rigidbody>();
-                hitInfo = new RaycastHit { transform = t, rigidbody = rb, point = origin + dir * d, distance = d };
+                hitInfo = new RaycastHit { transform = t, rigidbody = rb, point = origin + dir * d };
             }
             return best < float.MaxValue;
         }

@@ -33,10 +33,9 @@ namespace UnityStandardAssets.Characters.FirstPerson
 {
     public class FirstPersonController : MonoBehaviour
     {
-        public bool canLook { get; private set; }
-        public int headBobs { get; private set; }
+        bool canLook;
         public void CanLook(bool state) => canLook = state;
-        public void DoHeadBob() => headBobs++;
+        public void DoHeadBob() { }
         public void PlayFootstepAudio() { }
     }
 }
