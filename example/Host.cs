@@ -114,7 +114,7 @@ public static class Host
         Console.WriteLine("nothing to press: " + target);
     }
 
-    static bool Matches(GameObject go, string path)
+    public static bool Matches(GameObject go, string path)
     {
         var t = go.transform;
         var parts = path.Split('/');

@@ -8,12 +8,10 @@ using static Layout;
 
 public static class LevelScenes
 {
-    public const int Goals = 3;
-    public const float GoalSpacing = 10, SpawnAhead = 12;
-    public static readonly string[] ZombieTags = { "MaleZombie", "FemaleZombie", "MaleZombie_02", "FemaleZombie_02", "WorkerZombie_01", "WorkerZombie_02" };
-    public static readonly string[] BossTags = { "Boomer", "Spitter", "ZombieDog" };
-
-    public static bool IsBossLevel(int level) => level % 5 == 4;
+    const int Goals = 3;
+    const float GoalSpacing = 10, SpawnAhead = 12;
+    static readonly string[] ZombieTags = { "MaleZombie", "FemaleZombie", "MaleZombie_02", "FemaleZombie_02", "WorkerZombie_01", "WorkerZombie_02" };
+    static readonly string[] BossTags = { "Boomer", "Spitter", "ZombieDog" };
 
     public static void Level()
     {
@@ -188,7 +186,7 @@ public static class LevelScenes
     public static void BuildLevel(GameObject root, int level)
     {
         var t = root.transform;
-        bool boss = IsBossLevel(level);
+        bool boss = level % 5 == 4;
         var objective = DataManager.instance.GetLevelObjective(level);
         int zombies = objective.zombieCount - (boss ? 3 : 0);
 

@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>The level jobs L1-L11 and the rules they rest on, from the start command's scenes.</summary>
 public class LevelTests
 {
-    static bool Active(string path) => Session.Objects().Any(o => o.name == path.Split('/').Last() && Host.Find(path) == o);
+    static bool Active(string path) => Session.Active(path);
     static Vector3 PlayerAt => GameManager.instance.Player.transform.position;
     static Session Played() => Session.WithSave(d => d.TutorialLevel = 1);
 

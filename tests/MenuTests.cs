@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>The menu jobs M2-M9, driven as a player does from the start.</summary>
 public class MenuTests
 {
-    static bool Active(string path) => Host.Find(path) != null;
+    static bool Active(string path) => Session.Active(path);
 
     [Fact]
     public void ChoosingAMissionTypesItsBriefingAndLoadsItsLevel()

@@ -30,9 +30,9 @@ public sealed class Session : IDisposable
     }
 
     public string Output => output.ToString();
-    public string Screen => Host.Screen();
     public static string Text(string path) => Host.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
     public static GameObject Find(string path) => Host.Find(path);
+    public static bool Active(string path) => Host.AllActive().Any(go => Host.Matches(go, path));
     public DataManager Data => DataManager.instance;
 
     /// <summary>A save made by a first run changed by edit; the game then starts again on it.</summary>

@@ -223,7 +223,6 @@ namespace UnityEngine
         public const float FrameStep = 0.02f;
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Action action, float due)> timers = new List<(Action, float)>();
         static List<GameObject> building;
         static int buildDepth;
@@ -235,7 +234,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyObject(go);
-            coroutines.Clear(); invokes.Clear(); timers.Clear();
+            coroutines.Clear(); timers.Clear();
             Time.time = 0; Time.timeScale = 1; AudioListener.volume = 1; Application.quitRequested = false;
             SceneManagement.SceneManager.Reset();
         }
@@ -360,7 +359,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
+        internal static void Invoke(MonoBehaviour owner, string method, float delay) =>
+            After(delay, () => { if (!owner.gameObject.destroyed) Call(owner, method); });
         internal static void After(float delay, Action action) => timers.Add((action, Time.time + delay));
 
         static IEnumerable<MonoBehaviour> Live() =>
@@ -377,16 +377,10 @@ namespace UnityEngine
             Physics.Step();
             StartFresh();
             foreach (var m in Live().ToList()) if (m.live) Call(m, "Update");
-            foreach (var inv in invokes.Where(i => Time.time >= i.due).ToList())
-            {
-                invokes.Remove(inv);
-                if (!inv.owner.gameObject.destroyed) Call(inv.owner, inv.method);
-            }
             foreach (var t in timers.Where(i => Time.time >= i.due).ToList()) { timers.Remove(t); t.action(); }
             foreach (var co in coroutines.ToList())
                 if (!co.done && !co.owner.gameObject.destroyed && Ready(co)) Step(co);
             coroutines.RemoveAll(c => c.done || c.owner.gameObject.destroyed);
-            invokes.RemoveAll(i => i.owner.gameObject.destroyed);
             SceneManagement.SceneManager.Process();
         }
 
