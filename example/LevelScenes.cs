@@ -252,13 +252,12 @@ public static class LevelScenes
             gs.gunID = i;
             gs.isPistol = i == 0;
             gs.fireRate = fireRates[i];
-            gs.reloadTime = DataManager.instance.GetCurrentWeaponStatsValue()[2];
             gs.shootSound = new AudioClip(gunNames[i] + "_shot");
             gs.reloadSound = new AudioClip(gunNames[i] + "_reload");
             gs.muzzleFlashPS = muzzle.GetComponent<ParticleSystem>();
             gs.pistolBulletTracer = gs.riffelBulletTracer = muzzle.transform;
         }
-        guns.AddComponent<WeaponSwitcher>().selectedWeapon = DataManager.instance.SelectedWeapon;
+        guns.AddComponent<WeaponSwitcher>();
 
         dc.goal = new Transform[Goals];
         dc.lookAt = new Transform[Goals];

@@ -209,7 +209,12 @@ public class GameUIManager : MonoBehaviour
             autoFireButton.GetComponent<Image>().sprite = autoFireSprites[1];
         }
         isAutoFire = !isAutoFire;
+        gunScript = GunScript.instance;
         gunScript.AutoFire = isAutoFire;
+        if (!isAutoFire)
+        {
+            gunScript.IsShooting = false;
+        }
         shootButton.SetActive(!isAutoFire);
     }
 
@@ -394,6 +399,7 @@ public class GameUIManager : MonoBehaviour
 
     public void Reload()
     {
+        gunScript = GunScript.instance;
         if (!gunScript.IsReloading)
         {
             gunScript.ReloadGun();
@@ -474,7 +480,7 @@ public class GameUIManager : MonoBehaviour
 
     public void OnShootDown()
     {
-        if(gunScript == null)
+        if(gunScript != GunScript.instance)
         {
             gunScript = GunScript.instance;
         }
@@ -490,7 +496,7 @@ public class GameUIManager : MonoBehaviour
 
     public void OnShootUp()
     {
-        if (gunScript == null)
+        if (gunScript != GunScript.instance)
         {
             gunScript = GunScript.instance;
         }
@@ -636,7 +642,7 @@ public class GameUIManager : MonoBehaviour
     IEnumerator FadeIn(GameObject obj)
     {
         obj.SetActive(true);
-        fadeInGroup = obj.GetComponent<CanvasGroup>();
+        CanvasGroup fadeInGroup = obj.GetComponent<CanvasGroup>();
         // Alpha rises by 0.1 every 0.02 s, so a fade from 0 takes about 10 steps, roughly 0.2 s.
         while (fadeInGroup.alpha < 1)
         {

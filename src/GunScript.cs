@@ -174,6 +174,7 @@ public class GunScript : MonoBehaviour {
     }
     private void OnEnable()
     {
+        instance = this;
         isReloading=false;
     }
 

@@ -35,10 +35,10 @@ public class HitIndicatorController : MonoBehaviour
         }
 
         Vector3 direction = target.transform.position - playerObject.transform.position;
-         // Vector3.Angle is unsigned, 0 to 180, so the side is taken from the player's rotation
-         // quaternion y component, not from the target's position.
+         // Vector3.Angle is unsigned, 0 to 180, so the side is taken from where the target stands
+         // against the player's forward: the sign of their cross product, negative on the right.
          zRotation = Vector3.Angle(playerObject.transform.forward, direction);
-        if (playerObject.transform.rotation.y < 0)
+        if (Vector3.Cross(playerObject.transform.forward, direction).y > 0)
         {
             zRotation *= -1;
         }

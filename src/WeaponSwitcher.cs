@@ -12,6 +12,7 @@ public class WeaponSwitcher : MonoBehaviour
     void Start()
     {
         animator = GetComponent<Animator>();
+        selectedWeapon = DataManager.instance.SelectedWeapon;
         SelectWeapon();
     }
 

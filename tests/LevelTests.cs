@@ -103,6 +103,11 @@ public class LevelTests
         var next = Session.Place("MaleZombie_02", new Vector3(0, 0, 6));
         game.Run("wait 1");
         Assert.True(next.isDead);
+        Session.Place("FemaleZombie_02", new Vector3(0, 0, 6));
+        game.Run("wait 0.1", "press AutoFireButton");              // auto-fire off while firing
+        var ammo = Session.Text("Ammo");
+        game.Run("wait 1");
+        Assert.Equal(ammo, Session.Text("Ammo"));
     }
 
     [Fact]
@@ -214,6 +219,7 @@ public class LevelTests
         Assert.True(PlayerHealth.instance.IsDead);
         Assert.Equal("0%", Session.Text("Health"));
         Assert.True(Active("LevelFailedPanel") && Active("FailedButtons"));
+        Assert.Equal(1, Session.Find("LevelFailedPanel").GetComponent<CanvasGroup>().alpha, 3);   // zombies hit on
         var music = GameManager.instance.GetComponent<AudioSource>();
         Assert.False(music.enabled);
         var sound = LevelManager.instance.GetComponent<AudioSource>();
@@ -253,13 +259,16 @@ public class LevelTests
     [Fact]
     public void TheScrollWheelSwitchesGunsAndWraps()
     {
-        using var game = new Session().ToLevel(0);
-        game.Run("scroll 1", "wait 0.5");
-        Assert.True(Active("G36"));
+        using var game = Session.WithSave(d => d.SelectedWeapon = 1).ToLevel(0);
+        game.Run("wait 1");
+        Assert.True(Active("G36"));                                // the equipped gun stays in hand
         Assert.False(Active("M9"));
-        game.Run("scroll -1", "wait 0.5", "scroll -1", "wait 0.5");
+        game.Run("scroll 1", "wait 0.5", "scroll 1", "wait 0.5");
+        Assert.True(Active("M9"));                                 // up from the last gun wraps to the first
+        game.Run("scroll -1", "wait 0.5", "press ShootButton", "wait 0.5", "press OnShootUp");
         Assert.True(Active("M4"));
         Assert.False(Active("M9") || Active("G36"));
+        Assert.NotEqual("30", Session.Text("Ammo"));               // the gun in hand fires
     }
 
     [Fact]
@@ -272,6 +281,11 @@ public class LevelTests
         Assert.Equal(0, indicator.alpha);                          // ahead: no indicator
         HitIndicatorController.instance.ShowHitIndicator(Session.Place("MaleZombie", new Vector3(5, 0, 0)).transform);
         Assert.Equal(1, indicator.alpha);
+        var holder = HitIndicatorController.instance.indicatorHolder;
+        float right = holder.rotation.z;
+        HitIndicatorController.instance.ShowHitIndicator(Session.Place("MaleZombie", new Vector3(-5, 0, 0)).transform);
+        Assert.NotEqual(0, right);
+        Assert.Equal(-right, holder.rotation.z, 3);                // left and right point opposite ways
         game.Run("wait 1");
         Assert.Equal(0, indicator.alpha);
         HitBloodEffect.instance.ShowHitBloodEffect(new Vector3(1, 2, 3));
