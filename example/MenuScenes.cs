@@ -184,11 +184,11 @@ public static class MenuScenes
         Text("Message", Obj("Box", dialogue.transform, typeof(RectTransform)).transform);
         Btn("DialogueOk", dialogue.transform, () => dialogue.SetActive(false));
 
-        // First-run tutorial: each block panel's button takes the next step.
+        // First-run tutorial: each block panel's button takes the next step; it stands on the button it points at.
         (string field, Action step)[] blocks =
         {
             ("weaponIntroductionBlockPanel", sel.DeactivateWeaponIntroductionTutorial),
-            ("weaponSelectionIntroductionBlockPanel", sel.DeactivateWeaponselectionIntroductionTutorial),
+            ("weaponSelectionIntroductionBlockPanel", () => { sel.OnWeaponsSelectionClicked(); sel.DeactivateWeaponselectionIntroductionTutorial(); }),
             ("selectWeaponIntroductionBlockPanel", sel.ActivateWeaponUpgradeBarTutorial),
             ("weaponUpgradeBlockPanel", sel.DeactivateWeaponUpgradeBarTutorial),
             ("weaponUpgradeButtonBlockPanel", sel.DeactivateWeaponUpgradeButtonTutorial),

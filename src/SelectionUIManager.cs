@@ -551,6 +551,7 @@ public class SelectionUIManager : MonoBehaviour
     {
         dataManager.UnlockSound();
         dataManager.SelectedWeapon = selectedWeapon;
+        dataManager.SaveData();
 
         for (int j = 0; j < 3; j++)
         {
@@ -579,7 +580,7 @@ public class SelectionUIManager : MonoBehaviour
         StartCoroutine(CoinsCounter(upgradeCost));
         dataManager.SetWeaponUpdateStats(selectedUpdateBar);
         SetWeaponSelectionPanel();
-        dataManager.SetWeaponPower(selectedWeapon);
+        dataManager.SetWeaponPower(dataManager.SelectedWeapon);
         SetWeaponUpgradeBars();
         dataManager.SaveData();
     }
@@ -889,7 +890,7 @@ public class SelectionUIManager : MonoBehaviour
     {
         // GetWeaponPower is used directly as an Image fill amount, which Unity clamps to the range
         // 0 to 1. Dividing by 1f only turns it into a float.
-        fillAmount = dataManager.GetWeaponPower(selectedWeapon) / 1f;
+        fillAmount = dataManager.GetWeaponPower(dataManager.SelectedWeapon) / 1f;
         sidepanel_weapon_bar_Images[0].fillAmount = fillAmount;
         sidepanel_weapon_bar_Images[1].fillAmount = fillAmount + 0.025f;
         weapon_bar_Images[0].fillAmount = fillAmount;

@@ -73,13 +73,17 @@ public class MenuTests
         Assert.Equal(0, game.Data.SelectedWeapon);
         Assert.True(Active("SideWeapon0"));
         Assert.False(Active("SideWeapon1"));
+        using var again = new Session(game.SaveFolder).ToMenu();
+        Assert.Equal(0, again.Data.SelectedWeapon);                // the equipped gun is saved
     }
 
     [Fact]
     public void UpgradesSpendCoinsRaiseTheStatAndPowerAndStopAtTheLastStep()
     {
-        using var game = new Session().ToMenu();
-        game.Run("press WeaponsButton", "wait 1", "press ClipSize");
+        using var game = Session.WithSave(d => { d.SelectedWeapon = 1; d.GunUnlocked(); d.SelectedWeapon = 0; });
+        game.ToMenu();
+        game.Run("press WeaponsButton", "wait 1", "press Gun1", "press ClipSize");   // the M9 stays equipped
+        Assert.Equal("+0.2", Session.Text("ReloadTime/Gain"));     // the reload time falls by 0.2 a step
         Assert.Equal("100", Session.Text("UpgradeButton/Label"));
         Assert.False(Session.Find("UpgradeButton").GetComponent<Button>().interactable);   // too few coins
         Assert.Contains("UpgradeButton is not interactable", game.Run("press UpgradeButton"));
@@ -91,6 +95,7 @@ public class MenuTests
         Assert.True(Session.Find("ClipSize/Pips/Pip0").GetComponent<Image>().enabled);
         Assert.Equal("54", Session.Text("GunCurrentPower"));
         Assert.Equal(0.525f, Session.Find("GunPowerBar0").GetComponent<Image>().fillAmount, 3);
+        Assert.Equal(0.525f, game.Data.GetWeaponPower(0), 3);      // the power of the gun whose stat rose
         for (int i = 0; i < 4; i++) game.Run("press UpgradeButton", "wait 1");
         Assert.Equal("", Session.Text("ClipSize/Cost"));
         Assert.Equal(0f, Session.Find("UpgradeButton").GetComponent<CanvasGroup>().alpha);  // -1 hides it
@@ -141,10 +146,11 @@ public class MenuTests
     public void TheFirstRunTutorialWalksElevenStepsAndLoadsTheLevel()
     {
         using var game = Session.WithSave(d => { d.TutorialLevel = 1; d.TotalCoins = 150; });
-        var output = game.Run("wait 1",
-            "press WeaponIntroductionBlockPanel/Next", "press WeaponSelectionIntroductionBlockPanel/Next",
-            "press SelectWeaponIntroductionBlockPanel/Next", "press WeaponUpgradeBlockPanel/Next",
+        var output = game.Run("wait 1", "press WeaponIntroductionBlockPanel/Next", "press WeaponSelectionIntroductionBlockPanel/Next", "wait 1");
+        Assert.True(Active("WeaponPanel") && !Active("MissionPanel"));   // steps 3 to 7 show the weapon panel
+        output += game.Run("press SelectWeaponIntroductionBlockPanel/Next", "press WeaponUpgradeBlockPanel/Next",
             "press WeaponUpgradeButtonBlockPanel/Next", "wait 1", "press EquipButtonIntroductionPanel/Next");
+        Assert.True(Active("WeaponPanel"));
         Assert.Equal(2, game.Data.TutorialLevel);
         Assert.Equal(50, game.Data.TotalCoins);
         output += game.Run("press MissionSelectionIntroductionBlockPanel/Next", "wait 1", "press ChapterSelectionIntroductionBlockPanel/Next",

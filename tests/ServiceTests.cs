@@ -94,13 +94,16 @@ public class ServiceTests
     [Fact]
     public void AdRequestsReachTheAdServiceAfterTheirDelay()
     {
-        using var game = new Session();
+        using var game = Session.WithSave(d => d.TutorialLevel = 1);
         game.Run("wait 0.1");
         Assert.DoesNotContain("[Ads]", game.Run("wait 0.9"));
         Assert.Contains("[Ads] request slot0: no ad to show", game.Run("wait 0.2"));
         game.Run("press WeaponsButton");
         Assert.DoesNotContain("slot1", game.Run("wait 0.9"));
         Assert.Contains("[Ads] request slot1: no ad to show", game.Run("wait 0.2"));
+        game.ToLevel(0).Run("press PauseButton", "wait 0.5");
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("[Ads] request slot4: no ad to show", game.Run("wait 0.6"));   // while paused
     }
 
     [Fact]

@@ -185,6 +185,13 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    /// <summary>Waits in real (unscaled) time, also while Time.timeScale is 0.</summary>
+    public class WaitForSecondsRealtime
+    {
+        internal float seconds;
+        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
+    }
+
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, live, started;
@@ -227,6 +234,7 @@ namespace UnityEngine
         static List<GameObject> building;
         static int buildDepth;
         static int FrameCount;
+        static float realtime;
         internal static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed);
         public static IEnumerable<GameObject> Roots => Objects.Where(o => o.transform.parent == null).ToList();
 
@@ -235,7 +243,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyObject(go);
             coroutines.Clear(); timers.Clear();
-            Time.time = 0; Time.timeScale = 1; AudioListener.volume = 1; Application.quitRequested = false;
+            Time.time = 0; realtime = 0; Time.timeScale = 1; AudioListener.volume = 1; Application.quitRequested = false;
             SceneManagement.SceneManager.Reset();
         }
 
@@ -344,6 +352,7 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); co.done = true; return; }
             co.waitingOn = co.routine.Current;
             if (co.waitingOn is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
+            if (co.waitingOn is WaitForSecondsRealtime r) co.resumeAt = realtime + r.seconds;
         }
 
         static bool Ready(Coroutine co)
@@ -352,6 +361,7 @@ namespace UnityEngine
             switch (co.waitingOn)
             {
                 case WaitForSeconds _: return Time.time >= co.resumeAt;
+                case WaitForSecondsRealtime _: return realtime >= co.resumeAt;
                 case Coroutine inner: return inner.done;
                 case AsyncOperation op: return op.isDone;
                 case WWW www: return www.Finish();
@@ -370,6 +380,7 @@ namespace UnityEngine
         public static void Frame()
         {
             FrameCount++;
+            realtime += FrameStep;
             Time.deltaTime = FrameStep * Time.timeScale;
             Time.time += Time.deltaTime;
             StartFresh();
