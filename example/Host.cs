@@ -17,13 +17,13 @@ public static class Host
 
     public static void Main(string[] args)
     {
-        string save = "save";
+        string save = "save", feed = null;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--save") save = args[i + 1];
-            else if (args[i] == "--feed") FeedAddress = args[i + 1];
+            else if (args[i] == "--feed") feed = args[i + 1];
         }
-        Start(save, FeedAddress);
+        Start(save, feed);
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
             if (!Execute(line)) break;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks a civilian of a boss level; its sounds are stopped by LevelManager when the level ends.
+/// A civilian of a boss level. It has no members: BossController and EnemyController only hold a
+/// field of this type.
 /// </summary>
 public class CivilianHealth : MonoBehaviour
 {

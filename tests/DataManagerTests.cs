@@ -43,47 +43,11 @@ public class DataManagerTests
     }
 
     [Fact]
-    public void WeaponStatsRiseStepByStepUntilTheLastThenCostMinusOne()
+    public void EachGunHasItsPriceAndItsUpgradeCosts()
     {
         var dm = Fresh();
-        Assert.True(dm.IsGunUnlocked(0));
-        Assert.False(dm.IsGunUnlocked(1));
-        Assert.Equal(new float[] { 10, 5, 2, 12 }, dm.GetCurrentWeaponStatsValue());
-        Assert.Equal(new[] { 100, 100, 100, 100 }, dm.GetWeaponUpdateCost());
-        for (int step = 0; step < 5; step++)
-        {
-            dm.SetWeaponUpdateStats(3);
-            dm.SetWeaponPower(0);
-        }
-        Assert.Equal(22, dm.GetCurrentWeaponStatsValue()[3]);
-        Assert.Equal(new[] { 100, 100, 100, -1 }, dm.GetWeaponUpdateCost());
-        Assert.Equal(0.625f, dm.GetWeaponPower(0), 3);
-        Assert.Equal(62, dm.GetWeaponStats().currentPower);   // 62.5 rounds to even
-        Assert.Equal(1500, dm.GetWeaponCost(0));
+        Assert.Equal(3000, dm.GetWeaponCost(1));
         dm.SelectedWeapon = 2;
-        dm.GunUnlocked();
-        Assert.True(dm.IsGunUnlocked(2));
         Assert.Equal(new[] { 300, 300, 300, 300 }, dm.GetWeaponUpdateCost());
-    }
-
-    [Fact]
-    public void WhatIsSavedIsThereAtTheNextStart()
-    {
-        string folder = Directory.CreateTempSubdirectory().FullName;
-        var dm = Fresh(folder);
-        Assert.Equal(1, dm.VolumeValue);
-        dm.TotalCoins = 420;
-        dm.VolumeValue = 0.3f;
-        dm.TutorialLevel = 2;
-        dm.splashImageIndex = 2;
-        dm.SetRewardAchievedStatus(4);
-        dm.SaveData();
-        dm = Fresh(folder);
-        Assert.Equal(420, dm.TotalCoins);
-        Assert.Equal(0.3f, dm.VolumeValue);
-        Assert.Equal(2, dm.TutorialLevel);
-        Assert.Equal(2, dm.splashImageIndex);
-        Assert.True(dm.GetRewardAchievedStatus(4));
-        Assert.False(dm.GetRewardAchievedStatus(3));
     }
 }

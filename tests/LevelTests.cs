@@ -8,7 +8,6 @@ using Xunit;
 /// <summary>The level jobs L1-L11 and the rules they rest on, from the start command's scenes.</summary>
 public class LevelTests
 {
-    static bool Active(string path) => Session.Active(path);
     static Vector3 PlayerAt => GameManager.instance.Player.transform.position;
     static Session Played() => Session.WithSave(d => d.TutorialLevel = 1);
 
@@ -92,7 +91,7 @@ public class LevelTests
         Assert.True(head.isDead);                                  // doubled damage in the head
         Assert.Equal(1, GunScript.instance.TotalHeadshot);
         Assert.True(Active("HeadshotMedal"));
-        Assert.Contains(Session.Objects(), o => o.name == "Text1" && o.transform.parent.name == "FloatingText(Clone)");
+        Assert.Contains(Session.Objects(), o => o.name == "Text1" && o.transform.parent.gameObject.name == "FloatingText(Clone)");
         game.Run("press ReloadButton", "wait 0.5");
         Assert.True(GunScript.instance.IsReloading);
         game.Run("wait 1.6");

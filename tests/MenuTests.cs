@@ -7,8 +7,6 @@ using Xunit;
 /// <summary>The menu jobs M2-M9, driven as a player does from the start.</summary>
 public class MenuTests
 {
-    static bool Active(string path) => Session.Active(path);
-
     [Fact]
     public void ChoosingAMissionTypesItsBriefingAndLoadsItsLevel()
     {

@@ -1,3 +1,4 @@
+global using static Session;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public virtual string name { get; set; }
+        public string name { get; set; }
 
         public static GameObject Instantiate(GameObject original) => Instantiate(original, Vector3.zero, Quaternion.identity);
 
@@ -99,10 +99,8 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
-        public override string ToString() => gameObject.name + " (" + GetType().Name + ")";
     }
 
     public class Behaviour : Component
