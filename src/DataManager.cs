@@ -65,10 +65,10 @@ public class DataManager : MonoBehaviour
 
     /// <summary>
     /// Per gun, the four stats in the order damage, fire rate, reload time, clip size: the value at
-    /// step 0 and the amount each of the five steps improves it by (the reload time falls by it).
+    /// step 0 and the change of each of the five steps.
     /// </summary>
     float[,] weaponBaseStats = new float[,] { { 10, 5, 2f, 12 }, { 14, 10, 2.5f, 30 }, { 18, 12, 2.5f, 40 } };
-    float[,] weaponStatSteps = new float[,] { { 2, 1, 0.2f, 2 }, { 3, 1, 0.2f, 5 }, { 4, 2, 0.2f, 5 } };
+    float[,] weaponStatSteps = new float[,] { { 2, 1, -0.2f, 2 }, { 3, 1, -0.2f, 5 }, { 4, 2, -0.2f, 5 } };
     int[] upgradeCosts = new int[] { 100, 200, 300, 400, 500 };
     int[] weaponCosts = new int[] { 1500, 3000 };
     const int maxStatLevel = 5;
@@ -232,17 +232,20 @@ public class DataManager : MonoBehaviour
         float[] values = new float[4];
         for (int i = 0; i < 4; i++)
         {
-            values[i] = (float)System.Math.Round(weaponBaseStats[SelectedWeapon, i] + (i == 2 ? -1 : 1) * weaponStatSteps[SelectedWeapon, i] * levels[i], 2);
+            values[i] = (float)System.Math.Round(weaponBaseStats[SelectedWeapon, i] + weaponStatSteps[SelectedWeapon, i] * levels[i], 2);
         }
         return values;
     }
 
+    /// <summary>
+    /// Each step as the amount it improves the stat by; the reload time falls by its amount.
+    /// </summary>
     public float[] GetWeaponUpdateValueChange()
     {
         float[] values = new float[4];
         for (int i = 0; i < 4; i++)
         {
-            values[i] = weaponStatSteps[SelectedWeapon, i];
+            values[i] = System.Math.Abs(weaponStatSteps[SelectedWeapon, i]);
         }
         return values;
     }

@@ -232,7 +232,6 @@ namespace UnityEngine
         static List<GameObject> building;
         static int buildDepth;
         static int FrameCount;
-        static float realtime;
         internal static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed);
         public static IEnumerable<GameObject> Roots => Objects.Where(o => o.transform.parent == null).ToList();
 
@@ -241,7 +240,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyObject(go);
             coroutines.Clear(); timers.Clear();
-            Time.time = 0; realtime = 0; Time.timeScale = 1; AudioListener.volume = 1; Application.quitRequested = false;
+            Time.time = 0; Time.timeScale = 1; AudioListener.volume = 1; Application.quitRequested = false;
             SceneManagement.SceneManager.Reset();
         }
 
@@ -350,7 +349,7 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); co.done = true; return; }
             co.waitingOn = co.routine.Current;
             if (co.waitingOn is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
-            if (co.waitingOn is WaitForSecondsRealtime r) co.resumeAt = realtime + r.seconds;
+            if (co.waitingOn is WaitForSecondsRealtime r) co.resumeAt = FrameCount * FrameStep + r.seconds;
         }
 
         static bool Ready(Coroutine co)
@@ -359,7 +358,7 @@ namespace UnityEngine
             switch (co.waitingOn)
             {
                 case WaitForSeconds _: return Time.time >= co.resumeAt;
-                case WaitForSecondsRealtime _: return realtime >= co.resumeAt;
+                case WaitForSecondsRealtime _: return FrameCount * FrameStep >= co.resumeAt;
                 case Coroutine inner: return inner.done;
                 case AsyncOperation op: return op.isDone;
                 case WWW www: return www.Finish();
@@ -378,7 +377,6 @@ namespace UnityEngine
         public static void Frame()
         {
             FrameCount++;
-            realtime += FrameStep;
             Time.deltaTime = FrameStep * Time.timeScale;
             Time.time += Time.deltaTime;
             StartFresh();
