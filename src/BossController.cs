@@ -452,12 +452,13 @@ public class BossController : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets state for pooled reuse. isHit is not cleared, so a boss disabled during AfterHit
-    /// comes back with isHit still set.
+    /// Resets state for pooled reuse, isHit too, since a boss disabled during AfterHit never
+    /// reaches the end of that recovery.
     /// </summary>
     private void OnDisable()
     {
         hitRoutine = null;
+        isHit = false;
 
         playerApproached = false;
         approaching = false;

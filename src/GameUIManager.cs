@@ -543,8 +543,7 @@ public class GameUIManager : MonoBehaviour
         tutorialPanel.SetActive(false);
         if (DataManager.instance.TutorialLevel == 0)
         {
-            // Calling an IEnumerator method without StartCoroutine does not run its body.
-            FadeIn(dialougePanel);
+            StartCoroutine(FadeIn(dialougePanel));
             OnDialougePanel();
         }
         isTutorialComplete = true;
@@ -591,7 +590,7 @@ public class GameUIManager : MonoBehaviour
         else
         {
             isTutorialComplete = true;
-            FadeIn(dialougePanel);
+            StartCoroutine(FadeIn(dialougePanel));
             OnDialougePanel();
         }
     }
@@ -690,17 +689,19 @@ public class GameUIManager : MonoBehaviour
 
     /// <summary>
     /// The bool is not read. The overload only exists so pausing also freezes time and mutes audio
-    /// after the fade.
+    /// after the fade; a Resume during the fade ends it without either.
     /// </summary>
     IEnumerator FadeIn(GameObject obj, bool isPaused)
     {
         obj.SetActive(true);
         fadeInGroup = obj.GetComponent<CanvasGroup>();
-        while (fadeInGroup.alpha < 1)
+        while (fadeInGroup.alpha < 1 && this.isPaused)
         {
             fadeInGroup.alpha += 0.1f;
             yield return new WaitForSeconds(0.02f);
         }
+        if (!this.isPaused)
+            yield break;
         Time.timeScale = 0;
         AudioListener.volume = 0;
     }

@@ -200,6 +200,25 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
+    /// A target that could not be spawned leaves the counts as a kill would, but is not a kill.
+    /// </summary>
+    void DropTarget()
+    {
+        totalTargets--;
+        if (totalTargets == 0)
+        {
+            IsLevelComplete();
+        }
+
+        activeTargets--;
+        if (activeTargets == 0)
+        {
+            delayInClear = Time.time + 1f / clearRate;
+            clearTheLevel = true;
+        }
+    }
+
+    /// <summary>
     /// Does nothing until every waypoint has been reached.
     /// </summary>
     void IsLevelComplete()
@@ -351,8 +370,8 @@ public class LevelManager : MonoBehaviour
 
             spawnedObject = objectPooler.GetPooledObject(zombieTag);
 
-            // If placing the object throws, it is not counted, and activeTargets is lowered by
-            // one.
+            // If placing the object throws, it is not counted, and DropTarget takes it off both
+            // target counts without counting a kill.
             try
             {
                 zombies.Add(spawnedObject.GetComponent<TargetScript>());
@@ -367,7 +386,7 @@ public class LevelManager : MonoBehaviour
             }
             catch (System.Exception)
             {
-                activeTargets--;
+                DropTarget();
             }
 
             if (activeZombies < 4)
@@ -430,7 +449,7 @@ public class LevelManager : MonoBehaviour
             }
             catch (System.Exception)
             {
-                activeTargets--;
+                DropTarget();
             }
 
             if (activeZombies < 4)

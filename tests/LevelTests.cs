@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -31,6 +32,7 @@ public class LevelTests
         Assert.True(Active("ShootTutorial"));
         game.Run("press ShootButton", "wait 1.2", "press OnShootUp");
         Assert.False(Active("TutorialPanel"));
+        Assert.True(Active("DialoguePanel"));
         game.Run("wait 2.5");
         Assert.True(PlayerAt.z > 0);
     }
@@ -40,6 +42,7 @@ public class LevelTests
     {
         using var game = Played().ToLevel(0);
         Assert.True(Active("PauseButton"));
+        Assert.True(Active("DialoguePanel"));
         game.Run("wait 5");
         Assert.Equal(10, PlayerAt.z);
         Assert.Equal(2, LevelManager.instance.ActiveTargets);
@@ -56,6 +59,17 @@ public class LevelTests
         Assert.Equal(20, PlayerAt.z);
         Assert.Equal(2, LevelManager.instance.ActiveTargets);
         Assert.Equal(LevelStatus.Start, LevelManager.instance.CurrentLevelStatus);
+    }
+
+    [Fact]
+    public void ZombiesThePoolCannotGiveAreDroppedAndTheLevelStillEnds()
+    {
+        using var game = Played().ToLevel(0);
+        Layout.Set(ObjectPooler.SharedInstance, "pooledObjects", new List<GameObject>());
+        Layout.Set(ObjectPooler.SharedInstance, "itemsToPool", new List<ObjectPoolItem>());
+        var output = game.Run("wait 40");
+        Assert.Contains("[Analytics] level_complete level_index=1", output);
+        Assert.Equal(0, LevelManager.instance.TargetDownCount);
     }
 
     [Fact]
@@ -149,9 +163,16 @@ public class LevelTests
         game.Run("wait 3.5");
         Assert.Equal(70, PlayerHealth.instance.CurrentPlayerHealth);  // one spit
         spitter.TakeDamage(1000, 0);
-        Session.Place("ZombieDog", new Vector3(0, 0, 6));
+        var dog = Session.Place("ZombieDog", new Vector3(0, 0, 6));
         Assert.True(game.WaitUntil(() => PlayerHealth.instance.CurrentPlayerHealth == 65, 3));   // one bite
         Assert.True(Active("PlayerHurtPanel/HurtRight") || Active("PlayerHurtPanel/HurtLeft"));
+        dog.TakeDamage(1000, 0);
+        var walking = Session.Place("Spitter", new Vector3(0, 0, 20));
+        game.Run("wait 0.5");
+        walking.TakeDamage(1000, 0);                                 // one shot while it walks up
+        game.Run("wait 2.1");
+        Assert.Same(walking, Session.Place("Spitter", new Vector3(0, 0, 6)));
+        Assert.True(game.WaitUntil(() => PlayerHealth.instance.CurrentPlayerHealth < 65, 5));   // back from the pool, it spits
     }
 
     [Fact]
@@ -242,6 +263,9 @@ public class LevelTests
         Assert.Equal(z, PlayerAt.z);
         game.Run("press ResumeButton", "wait 0.5");
         Assert.Equal(1, Time.timeScale);
+        Assert.False(Active("PausePanel"));
+        game.Run("press PauseButton", "wait 0.1", "press ResumeButton", "wait 1");
+        Assert.Equal(1, Time.timeScale);                           // resumed before the fade ended
         Assert.False(Active("PausePanel"));
         var output = game.Run("press PauseButton", "wait 0.5", "press RestartButton", "wait 3");
         Assert.Contains("[Analytics] level_start level_index=1", output);
