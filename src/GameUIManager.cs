@@ -296,6 +296,7 @@ public class GameUIManager : MonoBehaviour
 
     public void Restart()
     {
+        isPaused = false;
         AudioListener.volume = 1;
         Time.timeScale = 1;
         ClickSound();
@@ -313,6 +314,7 @@ public class GameUIManager : MonoBehaviour
         {
             MyAnalytics.LevelQuit(DataManager.instance.CurrentLevel + 1);
         }
+        isPaused = false;
         AudioListener.volume = 1;
         Time.timeScale = 1;
         ClickSound();
@@ -325,6 +327,7 @@ public class GameUIManager : MonoBehaviour
     public void LevelQuit()
     {
         MyAnalytics.LevelQuit(DataManager.instance.CurrentLevel + 1);
+        isPaused = false;
         AudioListener.volume = 1;
         Time.timeScale = 1;
         ClickSound();
@@ -689,7 +692,7 @@ public class GameUIManager : MonoBehaviour
 
     /// <summary>
     /// The bool is not read. The overload only exists so pausing also freezes time and mutes audio
-    /// after the fade; a Resume during the fade ends it without either.
+    /// after the fade; leaving the pause panel during the fade ends it without either.
     /// </summary>
     IEnumerator FadeIn(GameObject obj, bool isPaused)
     {

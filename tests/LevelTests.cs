@@ -270,6 +270,8 @@ public class LevelTests
         var output = game.Run("press PauseButton", "wait 0.5", "press RestartButton", "wait 3");
         Assert.Contains("[Analytics] level_start level_index=1", output);
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        output = game.Run("press PauseButton", "wait 0.1", "press RestartButton", "wait 3");
+        Assert.Contains("[Analytics] level_start level_index=1", output);   // left before the fade ended
         output = game.Run("press PauseButton", "wait 0.5", "press MenuButton", "wait 3");
         Assert.Contains("[Analytics] level_quit level_index=1", output);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
