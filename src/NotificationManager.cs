@@ -68,9 +68,9 @@ public class NotificationManager : MonoBehaviour
         foreach (ccNotification objNotification in objList)
         {
             int timeInMinutes = objNotification.showAfterMinutes;
-            // Minutes to milliseconds, e.g. 30 minutes gives 30 * 60 * 1000 = 1,800,000 ms; int
-            // overflows past about 35,791 minutes.
-            int showAfterTime = timeInMinutes * 60 * 1000;
+            // Minutes to milliseconds, e.g. 30 minutes gives 30 * 60 * 1000 = 1,800,000 ms, in a
+            // long so that delays past about 35,791 minutes don't overflow.
+            long showAfterTime = timeInMinutes * 60L * 1000;
 
             // The entry ID is the notification ID, so duplicate IDs in the list replace each other
             // rather than stacking.
@@ -130,6 +130,7 @@ public class NotificationManager : MonoBehaviour
         {
             Debug.Log("ERROR: " + www.error);
         }
+        www.Dispose();
     }
 
     void ProcessJSON(string text)
@@ -162,9 +163,9 @@ public class NotificationManager : MonoBehaviour
         {
             isInternetOn = false;
 
-            // Throws if the cache file has never been written, since StreamReader needs an
-            // existing file.
-            ProcessJSON(ReadLocalJSON());
+            // A cache that has never been written leaves the list null until a later fetch.
+            if (File.Exists(strJsonPath))
+                ProcessJSON(ReadLocalJSON());
         }
         else
         {

@@ -23,6 +23,17 @@ public class ServiceTests
     [Fact]
     public void OfflineTheCacheIsReadAndEachEntryIsScheduledOnPauseAndClearedOnResume()
     {
+        File.Move(Cache, Cache + ".away");                        // a first start: no cache written yet
+        try
+        {
+            using var fresh = new Session().ToMenu();
+            Assert.DoesNotContain("[Notification] scheduled", fresh.Run("pause"));
+            Assert.Contains("fetch notifications.", fresh.Run("resume", "wait 0.1"));
+        }
+        finally
+        {
+            File.Move(Cache + ".away", Cache);
+        }
         using var game = new Session().ToMenu();
         Assert.Contains("Read Local JSON", game.Output);
         var output = game.Run("pause");

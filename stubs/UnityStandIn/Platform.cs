@@ -43,7 +43,7 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP GET.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<HttpResponseMessage> request;
@@ -65,6 +65,8 @@ namespace UnityEngine
             catch (Exception e) { error = e.Message; }
             return true;
         }
+
+        public void Dispose() { if (request.IsCompletedSuccessfully) request.Result.Dispose(); }
     }
 }
 
