@@ -565,6 +565,7 @@ public class SelectionUIManager : MonoBehaviour
             }
         }
 
+        ResetWeaponUpdateBars();
         SetWeaponSelectionPanel();
         equip_button.SetActive(false);
     }

@@ -99,6 +99,8 @@ public class MenuTests
         Assert.Equal(0f, Session.Find("UpgradeButton").GetComponent<CanvasGroup>().alpha);  // -1 hides it
         Assert.Equal(2000 - 1500, game.Data.TotalCoins);
         Assert.Equal(22, game.Data.GetCurrentWeaponStatsValue()[3]);
+        game.Run("press Gun1", "press EquipButton");
+        Assert.False(Session.Find("ClipSize/Pips/Pip0").GetComponent<Image>().enabled);   // the G36's clip is not upgraded
     }
 
     [Fact]
