@@ -390,7 +390,8 @@ public class GunScript : MonoBehaviour {
                 target = shooting_hit.transform.GetComponent<EnemyBone>().Parent();
 
 
-                // Shots into a dead enemy still show blood and sound but deal no damage or physics push.
+                // Shots into a dead enemy still show blood and sound but deal no damage or physics
+                // push.
                 if(target.isDead)
                 {
                     audioSrc.PlayOneShot(shootSound);
