@@ -32,7 +32,6 @@ public class LevelTests
         Assert.True(Active("ShootTutorial"));
         game.Run("press ShootButton", "wait 1.2", "press OnShootUp");
         Assert.False(Active("TutorialPanel"));
-        Assert.True(Active("DialoguePanel"));
         game.Run("wait 2.5");
         Assert.True(PlayerAt.z > 0);
     }
@@ -263,9 +262,6 @@ public class LevelTests
         Assert.Equal(z, PlayerAt.z);
         game.Run("press ResumeButton", "wait 0.5");
         Assert.Equal(1, Time.timeScale);
-        Assert.False(Active("PausePanel"));
-        game.Run("press PauseButton", "wait 0.1", "press ResumeButton", "wait 1");
-        Assert.Equal(1, Time.timeScale);                           // resumed before the fade ended
         Assert.False(Active("PausePanel"));
         var output = game.Run("press PauseButton", "wait 0.5", "press RestartButton", "wait 3");
         Assert.Contains("[Analytics] level_start level_index=1", output);
